@@ -95,7 +95,7 @@ namespace AutoRepairSystem.Controllers
 
                 using (var sr = new StreamReader(welcome))
                 {
-                    File.WriteAllText(currentTheme, string.Empty);
+                    System.IO.File.WriteAllText(currentTheme, string.Empty);
 
                     using (var sw = new StreamWriter(currentTheme))
                     {
