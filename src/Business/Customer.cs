@@ -179,7 +179,7 @@ namespace AutoRepairSystem.Business
                 foreach (TB_File file in images)
                 {
                     string imageName = file.ImagePath;
-                    string fileName = Path.Combine(Directory.GetCurrentDirectory(), "wwwroot\\images", imageName);
+                    string fileName = Path.Combine(Directory.GetCurrentDirectory(), "wwwroot/images", imageName);
                     System.IO.File.Delete(fileName);
                 }
 

@@ -148,7 +148,7 @@ namespace AutoRepairSystem.Business
             if (ufile != null && ufile.Length > 0)
             {
                 var fileName = Path.GetFileName(ufile.FileName);
-                var pass = Path.Combine(Directory.GetCurrentDirectory(), "wwwroot\\images", fileName);
+                var pass = Path.Combine(Directory.GetCurrentDirectory(), "wwwroot/images", fileName);
 
                 using (var fileStream = new FileStream(pass, FileMode.Create))
                 {

@@ -88,8 +88,8 @@ namespace AutoRepairSystem.Controllers
         {
             try
             {
-                string welcome = "ClientApp\\dist\\assets\\css\\mat-dark.css";
-                string currentTheme = "ClientApp\\dist\\assets\\css\\CurrentTheme.css";
+                string welcome = "ClientApp/dist/assets/css/mat-dark.css";
+                string currentTheme = "ClientApp/dist/assets/css/CurrentTheme.css";
                 
                 string record;
 
