@@ -176,17 +176,17 @@ namespace AutoRepairSystem.Business
                     images.AddRange(partialImages);
                 }
 
+                _Context.TB_File.RemoveRange(images);
+                _Context.TB_Visit.RemoveRange(visits);
+                _Context.TB_Vehicle.Remove(vehicle);
+                _Context.SaveChanges();
+
                 foreach (TB_File file in images)
                 {
                     string imageName = file.ImagePath;
                     string fileName = Path.Combine(Directory.GetCurrentDirectory(), "wwwroot/images", imageName);
                     System.IO.File.Delete(fileName);
                 }
-
-                _Context.TB_File.RemoveRange(images);
-                _Context.TB_Visit.RemoveRange(visits);
-                _Context.TB_Vehicle.Remove(vehicle);
-                _Context.SaveChanges();
                 return "Vehicle Information Successfully Deleted !";
             }
             catch (Exception ex)

@@ -39,7 +39,7 @@ namespace AutoRepairSystem.Business
             return Response;
         }
 
-        public string AddUpdateRepair(RepairModel model)
+        public async Task<string> AddUpdateRepair(RepairModel model)
         {
             try
             {
@@ -73,11 +73,11 @@ namespace AutoRepairSystem.Business
                         {
                             if (ufile.Length > 0)
                             {
-                                UploadFile(ufile);
+                                var fileName = Guid.NewGuid().ToString() + Path.GetExtension(ufile.FileName);
+                                await UploadFile(ufile, fileName);
 
                                 var file = new TB_File();
                                 file.CustomerID = model.CustomerID;
-                                var fileName = Path.GetFileName(ufile.FileName);
                                 file.ImagePath = fileName;
 
                                 fileList.Add(file);
@@ -116,11 +116,11 @@ namespace AutoRepairSystem.Business
                         {
                             if (ufile.Length > 0)
                             {
-                                UploadFile(ufile);
+                                var fileName = Guid.NewGuid().ToString() + Path.GetExtension(ufile.FileName);
+                                await UploadFile(ufile, fileName);
 
                                 var file = new TB_File();
                                 file.CustomerID = model.CustomerID;
-                                var fileName = Path.GetFileName(ufile.FileName);
                                 file.ImagePath = fileName;
 
                                 fileList.Add(file);
@@ -143,11 +143,12 @@ namespace AutoRepairSystem.Business
             }
         }
 
-        private async Task<bool> UploadFile(IFormFile ufile)
+        private async Task<bool> UploadFile(IFormFile ufile, string fileName)
         {
             if (ufile != null && ufile.Length > 0)
             {
-                var fileName = Path.GetFileName(ufile.FileName);
+                if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(Path.GetExtension(fileName).ToLowerInvariant()))
+                    throw new Exception("Only image files (jpg, jpeg, png, gif, bmp, webp) can be uploaded.");
                 var pass = Path.Combine(Directory.GetCurrentDirectory(), "wwwroot/images", fileName);
 
                 using (var fileStream = new FileStream(pass, FileMode.Create))
@@ -259,7 +260,7 @@ namespace AutoRepairSystem.Business
                 v,
                 u
             }).Where(x => x.v.VehicleID == model.VehicleID
-                          && x.v.Date >= model.DateFrom.AddDays(1) && x.v.Date <= model.DateTo.AddDays(1))
+                          && x.v.Date >= model.DateFrom && x.v.Date <= model.DateTo.AddDays(1))
               .Select(x => new RepairModelRCV
               {
                   CustomerID = x.v.CustomerID,

@@ -1,5 +1,6 @@
 using AutoRepairSystem.DataAccess;
 using AutoRepairSystem.Models;
+using Microsoft.AspNetCore.Identity;
 using System;
 using System.Linq;
 
@@ -8,6 +9,7 @@ namespace AutoRepairSystem.Business
     public class User
     {
         DBAutoRepairsContext _Context;
+        PasswordHasher<TB_User> _Hasher = new PasswordHasher<TB_User>();
 
         public User(DBAutoRepairsContext context)
         {
@@ -29,7 +31,7 @@ namespace AutoRepairSystem.Business
                         Line.FirstName = model.FirstName;
                         Line.LastName = model.LastName;
                         Line.Email = model.Email;          
-                        Line.Password = model.Password;
+                        Line.Password = model.Password == null ? null : _Hasher.HashPassword(Line, model.Password);
                         _Context.TB_User.Add(Line);
                         result = "New User Successfully Added!";
 
@@ -40,7 +42,7 @@ namespace AutoRepairSystem.Business
                         Line.FirstName = model.FirstName;
                         Line.LastName = model.LastName;
                         Line.Email = model.Email;
-                        Line.Password = model.Password;
+                        Line.Password = model.Password == null ? null : _Hasher.HashPassword(Line, model.Password);
                         result = "User Information Successfully Updated!";
                     }
 
@@ -108,8 +110,8 @@ namespace AutoRepairSystem.Business
         }
         public AuthModel IsUserAvailable(AuthModel user)
         {
-            var query = _Context.TB_User.Where(x => x.UserName == user.UserName && x.Password == user.Password).FirstOrDefault();
-            if (query != null)
+            var query = _Context.TB_User.Where(x => x.UserName == user.UserName).FirstOrDefault();
+            if (query != null && query.Password != null && user.Password != null && _Hasher.VerifyHashedPassword(query, query.Password, user.Password) != PasswordVerificationResult.Failed)
             {
 
                 // return user id 

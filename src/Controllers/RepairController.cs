@@ -38,7 +38,7 @@ namespace AutoRepairSystem.Controllers
 
         [HttpPost]
         [Route("AddUpdateRepair")]
-        public ActionResult AddUpdateRepair([FromForm] RepairModel model)
+        public async Task<ActionResult> AddUpdateRepair([FromForm] RepairModel model)
         {
             if (!ModelState.IsValid)
             {
@@ -47,7 +47,7 @@ namespace AutoRepairSystem.Controllers
 
             try
             {
-                return new JsonResult(_repair.AddUpdateRepair(model));
+                return new JsonResult(await _repair.AddUpdateRepair(model));
             }
             catch (Exception ex)
             {

@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Json;
+using System.Text;
 using System.Threading.Tasks;
 using Xunit;
 using static AutoRepairSystem.Tests.ApiFactory;
@@ -32,6 +33,8 @@ namespace AutoRepairSystem.Tests
 
             var range = new { vehicleID = ids[2], dateFrom = DateTime.Today.AddDays(-1), dateTo = DateTime.Today };
             Assert.Equal(new[] { recent }, Ids(await Json(_client.PostAsJsonAsync("api/Repair/GetRepairListByDate", range))));
+            var startDay = new { vehicleID = ids[2], dateFrom = DateTime.Today, dateTo = DateTime.Today };
+            Assert.Equal(new[] { recent }, Ids(await Json(_client.PostAsJsonAsync("api/Repair/GetRepairListByDate", startDay))));
 
             await AddRepair(_client, ids, DateTime.Today.AddHours(8), null, old);
             Assert.Equal(new[] { recent, old }, Ids(await Json(_client.PostAsJsonAsync("api/Repair/GetRepairListByDate", range))));
@@ -43,45 +46,51 @@ namespace AutoRepairSystem.Tests
             var form = new MultipartFormDataContent { { new StringContent("1"), "VehicleID" } };
             var response = await _client.PostAsync("api/Repair/AddUpdateRepair", form);
             Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+
+            var page = new MultipartFormDataContent { { new StringContent(DateTime.Today.ToString("s")), "Date" } };
+            page.Add(new ByteArrayContent(Encoding.UTF8.GetBytes("notes")), "FileList", "notes.html");
+            var refused = await _client.PostAsync("api/Repair/AddUpdateRepair", page);
+            Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
+            Assert.Contains("Only image files", await refused.Content.ReadAsStringAsync());
         }
 
         [Fact]
         public async Task DeleteVisit_RemovesVisitAndItsFileRows()
         {
             int[] ids = await AddUserCustomerVehicle(_client, "deletevisit");
-            string photo = Guid.NewGuid() + ".jpg";
-            int visit = await AddRepair(_client, ids, DateTime.Today, null, 0, photo);
-            Assert.Single(Ids(await Json(_client.GetAsync("api/Repair/GetImage/" + ids[1]))));
+            int visit = await AddRepair(_client, ids, DateTime.Today, null, 0, "photo.jpg");
+            var images = await Json(_client.GetAsync("api/Repair/GetImage/" + ids[1]));
+            Assert.Single(Ids(images));
 
             var response = await _client.GetAsync("api/Repair/DeleteVisit/" + visit);
             Assert.Equal("Repair Information Successfully Removed!", await response.Content.ReadFromJsonAsync<string>());
             Assert.Empty(Ids(await Json(_client.GetAsync("api/Repair/GetRepairList/" + ids[2]))));
             Assert.Empty(Ids(await Json(_client.GetAsync("api/Repair/GetImage/" + ids[1]))));
-            File.Delete("wwwroot/images/" + photo);
+            File.Delete("wwwroot/images/" + images[0].GetProperty("imagePath").GetString());
         }
 
         [Fact]
         public async Task RepairPhotos_AreSavedServedListedAndDeletedWithVehicle()
         {
             int[] ids = await AddUserCustomerVehicle(_client, "photos");
-            string first = Guid.NewGuid() + ".jpg", second = Guid.NewGuid() + ".png";
-            await AddRepair(_client, ids, DateTime.Today, null, 0, first, second);
+            int[] other = await AddUserCustomerVehicle(_client, "samename");
+            await AddRepair(_client, ids, DateTime.Today, null, 0, "car.jpg", "engine.png");
+            await AddRepair(_client, other, DateTime.Today, null, 0, "car.jpg");
 
-            foreach (string photo in new[] { first, second })
-            {
-                Assert.Equal("photo " + photo, File.ReadAllText("wwwroot/images/" + photo));
-                Assert.Equal("photo " + photo, await _client.GetStringAsync("images/" + photo));
-            }
             var images = await Json(_client.GetAsync("api/Repair/GetImage/" + ids[1]));
-            Assert.Equal(second, images[0].GetProperty("imagePath").GetString());
-            Assert.Equal(first, images[1].GetProperty("imagePath").GetString());
+            string engine = images[0].GetProperty("imagePath").GetString(), car = images[1].GetProperty("imagePath").GetString();
+            string otherCar = (await Json(_client.GetAsync("api/Repair/GetImage/" + other[1])))[0].GetProperty("imagePath").GetString();
+            Assert.Equal("photo engine.png", File.ReadAllText("wwwroot/images/" + engine));
+            Assert.Equal("photo car.jpg", await _client.GetStringAsync("images/" + car));
 
             await _client.GetAsync("api/Repair/DeleteImage/" + Ids(images)[0]);
             Assert.Equal(new[] { Ids(images)[1] }, Ids(await Json(_client.GetAsync("api/Repair/GetImage/" + ids[1]))));
 
             await _client.GetAsync("api/Customer/DeleteVehicle/" + ids[2]);
-            Assert.False(File.Exists("wwwroot/images/" + first));
-            File.Delete("wwwroot/images/" + second);
+            Assert.False(File.Exists("wwwroot/images/" + car));
+            Assert.Equal("photo car.jpg", await _client.GetStringAsync("images/" + otherCar));
+            File.Delete("wwwroot/images/" + engine);
+            File.Delete("wwwroot/images/" + otherCar);
         }
     }
 }

@@ -1,3 +1,5 @@
+using AutoRepairSystem.DataAccess;
+using Microsoft.Extensions.DependencyInjection;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -12,10 +14,12 @@ namespace AutoRepairSystem.Tests
     [Collection("Api")]
     public class UserSettingTests
     {
+        private readonly ApiFactory _factory;
         private readonly HttpClient _client;
 
         public UserSettingTests(ApiFactory factory)
         {
+            _factory = factory;
             _client = factory.CreateClient();
         }
 
@@ -52,6 +56,8 @@ namespace AutoRepairSystem.Tests
         public async Task IsUserAvailable_LogsInAndRefusesWrongPassword()
         {
             await _client.PostAsJsonAsync("api/User/AddUpdateUser", new { userName = "dora", firstName = "Dora", lastName = "Lee", password = "pw" });
+            using (var scope = _factory.Services.CreateScope())
+                Assert.NotEqual("pw", scope.ServiceProvider.GetRequiredService<DBAutoRepairsContext>().TB_User.Single(x => x.UserName == "dora").Password);
 
             var login = await Json(_client.PostAsJsonAsync("api/User/IsUserAvailable", new { userName = "dora", password = "pw" }));
             Assert.Equal("Dora Lee", login.GetProperty("fullName").GetString());
