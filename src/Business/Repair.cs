@@ -149,9 +149,9 @@ namespace AutoRepairSystem.Business
             {
                 if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(Path.GetExtension(fileName).ToLowerInvariant()))
                     throw new Exception("Only image files (jpg, jpeg, png, gif, bmp, webp) can be uploaded.");
-                var pass = Path.Combine(Directory.GetCurrentDirectory(), "wwwroot/images", fileName);
+                var filePath = Path.Combine(Directory.GetCurrentDirectory(), "wwwroot/images", fileName);
 
-                using (var fileStream = new FileStream(pass, FileMode.Create))
+                using (var fileStream = new FileStream(filePath, FileMode.Create))
                 {
                     await ufile.CopyToAsync(fileStream);
                 }

@@ -39,7 +39,7 @@ namespace AutoRepairSystem.Business
                 temp.Add(itm.Make);
             }
 
-            List<string> list = temp.GroupBy(test => test)
+            List<string> list = temp.GroupBy(name => name)
                         .Select(grp => grp.FirstOrDefault())
                         .ToList();
 
@@ -54,7 +54,7 @@ namespace AutoRepairSystem.Business
                 temp.Add(itm.Model);
             }
 
-            List<string> list = temp.GroupBy(test => test)
+            List<string> list = temp.GroupBy(name => name)
                         .Select(grp => grp.FirstOrDefault())
                         .ToList();
 

@@ -88,12 +88,12 @@ namespace AutoRepairSystem.Controllers
         {
             try
             {
-                string welcome = "ClientApp/dist/assets/css/mat-dark.css";
+                string darkTheme = "ClientApp/dist/assets/css/mat-dark.css";
                 string currentTheme = "ClientApp/dist/assets/css/CurrentTheme.css";
                 
                 string record;
 
-                using (var sr = new StreamReader(welcome))
+                using (var sr = new StreamReader(darkTheme))
                 {
                     System.IO.File.WriteAllText(currentTheme, string.Empty);
 
