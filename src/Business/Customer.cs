@@ -171,9 +171,7 @@ namespace AutoRepairSystem.Business
 
                 foreach (TB_Visit visit in visits)
                 {
-                    List<TB_File> partialImages = new List<TB_File>();
-                    partialImages = _Context.TB_File.Where(x => x.VisitID == visit.ID).ToList();
-                    images.AddRange(partialImages);
+                    images.AddRange(_Context.TB_File.Where(x => x.VisitID == visit.ID).ToList());
                 }
 
                 _Context.TB_File.RemoveRange(images);

@@ -20,9 +20,7 @@ namespace AutoRepairSystem.Business
 
         public async Task<List<RepairSearchModel>> GetRepairSearchList()
         {
-            List<RepairSearchModel> Response = new List<RepairSearchModel>();
-
-            Response = await _Context.TB_Customer.Join(_Context.TB_Vehicle, c => c.ID, v => v.CustomerID, (c, v) => new RepairSearchModel
+            List<RepairSearchModel> Response = await _Context.TB_Customer.Join(_Context.TB_Vehicle, c => c.ID, v => v.CustomerID, (c, v) => new RepairSearchModel
             {
                 CustomerID = c.ID,
                 VehicleID = v.ID,
@@ -218,8 +216,6 @@ namespace AutoRepairSystem.Business
 
         public async Task<List<RepairModelRCV>> GetRepairList(int vehicleID)
         {
-            var res = new List<RepairModelRCV>();
-
             var repairList = await _Context.TB_Visit.Join(_Context.TB_User, v => v.UserID, u => u.ID, (v, u) => new
             {
                 v,
@@ -243,18 +239,11 @@ namespace AutoRepairSystem.Business
               }).OrderByDescending(x => x.ID)
               .ToListAsync();
 
-            if (repairList.Count > 0)
-                res = repairList.ToList();
-            else
-                res = new List<RepairModelRCV>();
-
-            return res;
+            return repairList;
         }
 
         public async Task<List<RepairModelRCV>> GetRepairListByDate(RepairDateModel model)
         {
-            var res = new List<RepairModelRCV>();
-
             var repairList = await _Context.TB_Visit.Join(_Context.TB_User, v => v.UserID, u => u.ID, (v, u) => new
             {
                 v,
@@ -279,12 +268,7 @@ namespace AutoRepairSystem.Business
               }).OrderByDescending(x => x.ID)
               .ToListAsync();
 
-            if (repairList.Count > 0)
-                res = repairList.ToList();
-            else
-                res = new List<RepairModelRCV>();
-
-            return res;
+            return repairList;
         }
     }
 }
